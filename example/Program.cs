@@ -13,8 +13,8 @@ Document d = new Document(first, new AreaTemplate("Footer"),
 d.PageWidth = "300pt";
 d.PageHeight = "200pt";
 Application.CurrentDocument = d;
-new Page("Main");
-new Page("Main");
+d.Pages.Add(new Page("Main"));
+d.Pages.Add(new Page("Main"));
 d.UpdateTablesOfContents();
 
 int next = 0;

@@ -147,6 +147,7 @@ public class Actions {
 		// Fetches the page by number; an unparseable or negative number throws here.
 		Pageflex.Scripting.Page p1 = d.GetPage(UInt32.Parse(pageNumber));
 		Pageflex.Scripting.Page p = new Pageflex.Scripting.Page(templateName);
+		p.InsertAfter(p1);
 		d.UpdateTablesOfContents();
 	}
 	public static void DeletePage(String currentPage) {

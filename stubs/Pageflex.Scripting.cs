@@ -134,10 +134,12 @@ namespace Pageflex.Scripting {
 		readonly Document document = Application.CurrentDocument;
 		public string Template { get; }
 
-		// Appends a page built on the template to the current document.
+		// A page built on the template, in the current document once it is inserted.
 		public Page(string template) {
 			Template = template;
-			document.Pages.Add(this);
+		}
+		public void InsertAfter(Page page) {
+			document.Pages.Insert(document.Pages.IndexOf(page) + 1, this);
 		}
 		public void Delete() {
 			document.Pages.Remove(this);
@@ -147,7 +149,7 @@ namespace Pageflex.Scripting {
 	public class Document {
 		readonly Element root;
 		List<Action> undoSection, lastUndoSection;
-		internal List<Page> Pages { get; } = new();
+		public List<Page> Pages { get; } = new();
 		public Measurement PageWidth { get; set; }
 		public Measurement PageHeight { get; set; }
 		public string[] TableOfContents { get; private set; } = new string[0];

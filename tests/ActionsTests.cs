@@ -22,8 +22,8 @@ public class ActionsTests {
 		Application.SelectedShapes = new Element[0];
 		Application.Variables.Clear();
 		Application.UserStrings.Clear();
-		new Page("Main");
-		new Page("Main");
+		d.Pages.Add(new Page("Main"));
+		d.Pages.Add(new Page("Main"));
 		d.UpdateTablesOfContents();
 		Console.SetOut(log);
 	}
@@ -110,12 +110,12 @@ public class ActionsTests {
 
 	[Fact]
 	public void AddPageAndDeletePage_RefreshTheTableOfContents() {
-		Actions.AddPage("Cover|2");
-		Assert.Equal(new[] { "1 Main", "2 Main", "3 Cover" }, d.TableOfContents);
+		Actions.AddPage("Cover|1");
+		Assert.Equal(new[] { "1 Main", "2 Cover", "3 Main" }, d.TableOfContents);
 		Assert.Throws<IndexOutOfRangeException>(() => Actions.AddPage("Cover"));
 
 		Actions.DeletePage("1");
-		Assert.Equal(new[] { "1 Main", "2 Cover" }, d.TableOfContents);
+		Assert.Equal(new[] { "1 Cover", "2 Main" }, d.TableOfContents);
 		Assert.Throws<FormatException>(() => Actions.DeletePage(""));
 	}
 
