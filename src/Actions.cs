@@ -118,8 +118,7 @@ public class Actions {
 		Pageflex.Scripting.Document d = Pageflex.Scripting.Application.CurrentDocument;
 		foreach (double height in sizes) {
 			d.PageHeight = new Pageflex.Scripting.Measurement(height, Pageflex.Scripting.Measurement.Units.Points);
-			Pageflex.Scripting.ITextContainer[] containers = d.OverflowingTextContainers;
-			if (containers.Length == 0) {
+			if (d.OverflowingTextContainers.Length == 0) {
 				break;
 			}
 		}
