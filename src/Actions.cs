@@ -161,10 +161,10 @@ public class Actions {
 
 	public static void SetBackColor(string backgroundcolor, string AreaTemplateName) {
 		Pageflex.Scripting.Document d = Pageflex.Scripting.Application.CurrentDocument;
-		Pageflex.Scripting.Element e = d.FindElement(AreaTemplateName);
-		((Pageflex.Scripting.AreaTemplate)e).FillColor = backgroundcolor;
-		Pageflex.Scripting.Application.Log(((Pageflex.Scripting.AreaTemplate)e).Name);
-		Pageflex.Scripting.Application.Log(((Pageflex.Scripting.AreaTemplate)e).FillColor);
+		Pageflex.Scripting.AreaTemplate e = (Pageflex.Scripting.AreaTemplate)d.FindElement(AreaTemplateName);
+		e.FillColor = backgroundcolor;
+		Pageflex.Scripting.Application.Log(e.Name);
+		Pageflex.Scripting.Application.Log(e.FillColor);
 	}
 	public static void SetTextColor(string textcolor, string TextFrameName) {
 		Pageflex.Scripting.Document d = Pageflex.Scripting.Application.CurrentDocument;
